@@ -1,0 +1,33 @@
+using Xamarin.Forms;
+
+namespace Tasbeeha.Mobile
+{
+    [global::Xamarin.Forms.Xaml.XamlFilePathAttribute("App.xaml")]
+    public partial class App : global::Xamarin.Forms.Application
+    {
+        public App()
+        {
+            // InitializeComponent must run before MainPage is set so the app-wide Label, Button
+            // and Entry font styles exist when the shell builds its pages.
+            this.InitializeComponent();
+
+            MainPage = new AppShell()
+            {
+                BackgroundColor = Color.FromHex("#ecf0f3"),
+                FlowDirection = FlowDirection.RightToLeft,
+            };
+        }
+
+        protected override void OnStart()
+        {
+        }
+
+        protected override void OnSleep()
+        {
+        }
+
+        protected override void OnResume()
+        {
+        }
+    }
+}
