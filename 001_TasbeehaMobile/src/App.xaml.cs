@@ -2,7 +2,6 @@ using Xamarin.Forms;
 
 namespace Tasbeeha.Mobile
 {
-    [global::Xamarin.Forms.Xaml.XamlFilePathAttribute("App.xaml")]
     public partial class App : global::Xamarin.Forms.Application
     {
         public App()

@@ -3,7 +3,6 @@ using Xamarin.Forms;
 namespace Tasbeeha.Mobile
 {
     [global::Xamarin.Forms.Xaml.XamlCompilationAttribute(global::Xamarin.Forms.Xaml.XamlCompilationOptions.Compile)]
-    [global::Xamarin.Forms.Xaml.XamlFilePathAttribute("AppShell.xaml")]
 	public partial class AppShell : global::Xamarin.Forms.Shell
 	{
 		public AppShell ()

@@ -20,10 +20,10 @@ namespace Tasbeeha.Mobile.Services
     public static class WebService
     {
 
-        private const string ROOT = "https://tasbeeha.example";
-        public const string TASBEEHA_API_ROOT = ROOT + "/api/v1/tasbeehas";
+        private static readonly string ROOT = Environment.GetEnvironmentVariable("TASBEEHA_SERVER") ?? "https://tasbeeha.example";
+        public static readonly string TASBEEHA_API_ROOT = ROOT + "/api/v1/tasbeehas";
 
-        public const string HUB_ROOT = ROOT + "/tasbeehashub";
+        public static readonly string HUB_ROOT = ROOT + "/tasbeehashub";
         private static HttpClient _client;
         /// <summary>
         /// Reusing one client for the app's lifetime avoids opening new sockets for each request.

@@ -13,6 +13,7 @@ using Stream = System.IO.Stream;
 using Uri = System.Uri;
 using ZXing.Mobile;
 
+[assembly: Xamarin.Forms.Dependency(typeof(Tasbeeha.Mobile.Droid.Services.BarcodeService))]
 namespace Tasbeeha.Mobile.Droid.Services
 {
     /// <summary>
