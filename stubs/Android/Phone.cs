@@ -20,6 +20,7 @@ namespace Android.App
     public sealed class Phone : SynchronizationContext
     {
         private static readonly TimeSpan CommandTimeout = TimeSpan.FromSeconds(20);
+        private static readonly PropertyInfo CompletedWorkItemCount = typeof(ThreadPool).GetProperty("CompletedWorkItemCount");
 
         private readonly BlockingCollection<Action> _mainLoop = new BlockingCollection<Action>();
         private readonly ConditionalWeakTable<Element, ViewRenderer> _renderers = new ConditionalWeakTable<Element, ViewRenderer>();
@@ -179,8 +180,9 @@ namespace Android.App
             ?? throw new ArgumentException($"no entry <{placeholder}>");
 
         /// <summary>
-        /// Runs the action on this main thread, then its loop until the async work that it started
-        /// (async void commands count as operations) has finished, or the time-out.
+        /// Once the app's background work has settled, as a person waits to see the screen, runs the
+        /// action on this main thread, then its loop until the async work that it started (async void
+        /// commands count as operations) has finished, or the time-out.
         /// </summary>
         public void Run(Action action)
         {
@@ -188,6 +190,7 @@ namespace Android.App
             SetSynchronizationContext(this);
             try
             {
+                WaitForIdleThreadPool();
                 Invoke(action);
                 var deadline = DateTime.UtcNow + CommandTimeout;
                 while ((_operations > 0 || _mainLoop.Count > 0) && DateTime.UtcNow < deadline)
@@ -199,6 +202,18 @@ namespace Android.App
             finally
             {
                 SetSynchronizationContext(previous);
+            }
+        }
+
+        /// <summary>Idle: the thread pool finished no work item in the last 200 ms.</summary>
+        private static void WaitForIdleThreadPool()
+        {
+            var deadline = DateTime.UtcNow + CommandTimeout;
+            object last = null, now;
+            while (!Equals(now = CompletedWorkItemCount.GetValue(null), last) && DateTime.UtcNow < deadline)
+            {
+                last = now;
+                Thread.Sleep(200);
             }
         }
 
