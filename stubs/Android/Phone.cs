@@ -20,7 +20,7 @@ namespace Android.App
     public sealed class Phone : SynchronizationContext
     {
         private static readonly TimeSpan CommandTimeout = TimeSpan.FromSeconds(20);
-        private static readonly PropertyInfo CompletedWorkItemCount = typeof(ThreadPool).GetProperty("CompletedWorkItemCount");
+        private static readonly TimeSpan SettleTime = TimeSpan.FromMilliseconds(300);
 
         private readonly BlockingCollection<Action> _mainLoop = new BlockingCollection<Action>();
         private readonly ConditionalWeakTable<Element, ViewRenderer> _renderers = new ConditionalWeakTable<Element, ViewRenderer>();
@@ -89,7 +89,23 @@ namespace Android.App
                     Console.WriteLine("touches: tap TEXT, type PLACEHOLDER = TEXT, enter PLACEHOLDER, photo PATH, camera PATH, show, quit");
                     return;
             }
-            Run(() => Show(Application));
+            Console.Write(SettledScreen());
+        }
+
+        /// <summary>The screen once it has stopped changing, as a person sees it after a touch (live counts arrive late).</summary>
+        private string SettledScreen()
+        {
+            var deadline = DateTime.UtcNow + CommandTimeout;
+            string settled = null, screen = null;
+            while (DateTime.UtcNow < deadline)
+            {
+                Run(() => screen = Screen());
+                if (screen == settled)
+                    break;
+                settled = screen;
+                Thread.Sleep(SettleTime);
+            }
+            return screen;
         }
 
         /// <summary>The Shell's current page: a modal one on top, else its current content.</summary>
@@ -106,11 +122,17 @@ namespace Android.App
         internal void Show(Xamarin.Forms.Application application)
         {
             Application = application;
+            Console.Write(SettledScreen());
+        }
+
+        private string Screen()
+        {
             var page = CurrentPage;
-            Console.WriteLine($"== {page.Title}");
+            var screen = new StringWriter();
+            screen.WriteLine($"== {page.Title}");
             if (page.ToolbarItems.Count > 0)
             {
-                Console.WriteLine(string.Join(" ", page.ToolbarItems.Select(item => $"[{item.Text}]")));
+                screen.WriteLine(string.Join(" ", page.ToolbarItems.Select(item => $"[{item.Text}]")));
             }
             foreach (var element in Elements(page))
             {
@@ -118,22 +140,23 @@ namespace Android.App
                 switch (element)
                 {
                     case Label label:
-                        Console.WriteLine(label.FormattedText?.ToString() ?? label.Text);
+                        screen.WriteLine(label.FormattedText?.ToString() ?? label.Text);
                         break;
                     case Button button:
-                        Console.WriteLine($"[{button.Text}]");
+                        screen.WriteLine($"[{button.Text}]");
                         break;
                     case Entry entry:
-                        Console.WriteLine($"<{entry.Placeholder}> = {entry.Text}");
+                        screen.WriteLine($"<{entry.Placeholder}> = {entry.Text}");
                         break;
                     case ZXingBarcodeImageView qr:
-                        Console.WriteLine($"qr: {qr.BarcodeFormat} {qr.BarcodeValue}");
+                        screen.WriteLine($"qr: {qr.BarcodeFormat} {qr.BarcodeValue}");
                         break;
                     case View view when _renderers.TryGetValue(view, out var renderer) && renderer.Control is AdView ad:
-                        Console.WriteLine($"ad: {ad.PlacementId} {ad.Size}");
+                        screen.WriteLine($"ad: {ad.PlacementId} {ad.Size}");
                         break;
                 }
             }
+            return screen.ToString();
         }
 
         /// <summary>The renderer that the app exported for the element's type, made once as on the phone.</summary>
@@ -149,7 +172,7 @@ namespace Android.App
 
         public ViewRenderer GetRenderer(Element element) => _renderers.TryGetValue(element, out var renderer) ? renderer : null;
 
-        private static IEnumerable<Element> Elements(Element parent)
+        public static IEnumerable<Element> Elements(Element parent)
         {
             foreach (var child in ((IElementController)parent).LogicalChildren)
             {
@@ -180,9 +203,8 @@ namespace Android.App
             ?? throw new ArgumentException($"no entry <{placeholder}>");
 
         /// <summary>
-        /// Once the app's background work has settled, as a person waits to see the screen, runs the
-        /// action on this main thread, then its loop until the async work that it started (async void
-        /// commands count as operations) has finished, or the time-out.
+        /// Runs the action on this main thread, then its loop until the async work that it started
+        /// (async void commands count as operations) has finished, or the time-out.
         /// </summary>
         public void Run(Action action)
         {
@@ -190,7 +212,6 @@ namespace Android.App
             SetSynchronizationContext(this);
             try
             {
-                WaitForIdleThreadPool();
                 Invoke(action);
                 var deadline = DateTime.UtcNow + CommandTimeout;
                 while ((_operations > 0 || _mainLoop.Count > 0) && DateTime.UtcNow < deadline)
@@ -202,18 +223,6 @@ namespace Android.App
             finally
             {
                 SetSynchronizationContext(previous);
-            }
-        }
-
-        /// <summary>Idle: the thread pool finished no work item in the last 200 ms.</summary>
-        private static void WaitForIdleThreadPool()
-        {
-            var deadline = DateTime.UtcNow + CommandTimeout;
-            object last = null, now;
-            while (!Equals(now = CompletedWorkItemCount.GetValue(null), last) && DateTime.UtcNow < deadline)
-            {
-                last = now;
-                Thread.Sleep(200);
             }
         }
 
