@@ -60,7 +60,9 @@ namespace Xamarin.Facebook.Ads
 
         internal AdSize Size { get; }
 
+#pragma warning disable CS0067 // nobody clicks an ad on the stand-in
         public event EventHandler Click;
+#pragma warning restore CS0067
 
         public event EventHandler AdLoaded;
 

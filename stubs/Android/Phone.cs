@@ -8,7 +8,6 @@ using System.Linq;
 using System.Reflection;
 using System.Runtime.CompilerServices;
 using System.Threading;
-using System.Windows.Input;
 using Xamarin.Facebook.Ads;
 using Xamarin.Forms;
 using Xamarin.Forms.Internals;
@@ -32,7 +31,7 @@ namespace Android.App
 
         public Activity Activity { get; private set; }
 
-        public Xamarin.Forms.Application Application { get; private set; }
+        private Xamarin.Forms.Application _application;
 
         /// <summary>The picture that the camera sees at the next scan; null: the scanner is closed.</summary>
         public static string CameraPicturePath { get; set; }
@@ -113,7 +112,7 @@ namespace Android.App
         {
             get
             {
-                var shell = (Shell)Application.MainPage;
+                var shell = (Shell)_application.MainPage;
                 ((IShellContentController)shell.CurrentItem.CurrentItem.CurrentItem).GetOrCreateContent();
                 return shell.CurrentPage;
             }
@@ -121,7 +120,7 @@ namespace Android.App
 
         internal void Show(Xamarin.Forms.Application application)
         {
-            Application = application;
+            _application = application;
             Console.Write(SettledScreen());
         }
 

@@ -63,7 +63,7 @@ namespace Tasbeeha.Tests
         }
 
         [Fact]
-        public void SaveCreatesTheTasbeehaOnTheServerAndShowsIt()
+        public async Task SaveCreatesTheTasbeehaOnTheServerAndShowsIt()
         {
             PhoneHarness.NewDataFolder();
             var phone = PhoneHarness.Start();
@@ -72,7 +72,7 @@ namespace Tasbeeha.Tests
             phone.Touch("type نص التسبيحة = الحمد لله");
 
             Assert.Contains("الحمد لله\n[0]", phone.Touch("tap حفظ"));
-            var created = WebService.GetTasbeehaAsync(PreferencesService.CurrentTasbeeha.Id).GetAwaiter().GetResult();
+            var created = await WebService.GetTasbeehaAsync(PreferencesService.CurrentTasbeeha.Id);
             Assert.Equal("الحمد لله", created.Text);
         }
 
@@ -164,7 +164,7 @@ namespace Tasbeeha.Tests
         [Fact]
         public void ShareCopiesTheCodeAndSendsAQrImageOfIt()
         {
-            var shared = PhoneHarness.CreateOnServer("سبحان ربي العظيم");
+            var shared = PhoneHarness.CreateWithReadableCodeOnServer("سبحان ربي العظيم");
             PhoneHarness.NewDataFolder();
             PreferencesService.CurrentTasbeeha = shared;
             var phone = PhoneHarness.Start();
@@ -183,8 +183,8 @@ namespace Tasbeeha.Tests
         [Fact]
         public void JoinByPhotoAndByCameraReadTheQrCodeAndIgnorePicturesWithout()
         {
-            var byPhoto = PhoneHarness.CreateOnServer("سبحان ربي الأعلى");
-            var byCamera = PhoneHarness.CreateOnServer("الحمد لله رب العالمين");
+            var byPhoto = PhoneHarness.CreateWithReadableCodeOnServer("سبحان ربي الأعلى");
+            var byCamera = PhoneHarness.CreateWithReadableCodeOnServer("الحمد لله رب العالمين");
             var folder = Directory.CreateDirectory(PhoneHarness.NewDataFolder()).FullName;
             var white = Path.Combine(folder, "white.png");
             using (var file = File.Create(white))

@@ -1,6 +1,7 @@
 using System;
 using System.IO;
 using System.Linq;
+using System.Threading;
 using Android.App;
 using Xamarin.Forms;
 
@@ -18,6 +19,9 @@ namespace Tasbeeha.Tests
 
         private static string StartServer()
         {
+            // The phone's main thread blocks while it waits for the screen to settle, and xunit may run
+            // it on a pool thread: enough threads keep the hub's messages from queueing behind it.
+            ThreadPool.SetMinThreads(32, 32);
             var server = TasbeehaServer.Server.Build(new[] { "--urls", "http://127.0.0.1:0", "--Logging:LogLevel:Default=Warning" });
             server.StartAsync().GetAwaiter().GetResult();
             var root = server.Urls.First();
@@ -37,6 +41,21 @@ namespace Tasbeeha.Tests
         {
             _ = ServerRoot;
             return Tasbeeha.Mobile.Services.WebService.PostNewTasbeeha(text).GetAwaiter().GetResult();
+        }
+
+        /// <summary>
+        /// ZXing.Net 0.16.11 itself cannot read back about one in a hundred of its 300x300 QR codes
+        /// of a Guid (on a phone too), so the QR jobs' tests take a tasbeeha whose code it reads.
+        /// </summary>
+        public static Tasbeeha.Mobile.Models.Tasbeeha CreateWithReadableCodeOnServer(string text)
+        {
+            var barcodes = new Tasbeeha.Mobile.Droid.Services.BarcodeService();
+            while (true)
+            {
+                var tasbeeha = CreateOnServer(text);
+                if (barcodes.ReadQRCode(barcodes.GenerateQRCodeImage(tasbeeha.Id)) == tasbeeha.Id)
+                    return tasbeeha;
+            }
         }
 
         public Phone Phone { get; private set; }

@@ -22,7 +22,7 @@ namespace Tasbeeha.Mobile.Controls
             BindableProperty.Create(nameof(AdId), typeof(string), typeof(FacebookAdsControl));
 
         public static readonly BindableProperty SizeProperty =
-            BindableProperty.Create(nameof(Size), typeof(FacebookAdSize), typeof(FacebookAdsControl), FacebookAdSize.BannerHeight50);
+            BindableProperty.Create(nameof(Size), typeof(FacebookAdSize), typeof(FacebookAdsControl));
 
         public string AdId { get => (string)GetValue(AdIdProperty); set => SetValue(AdIdProperty, value); }
 
