@@ -21,8 +21,9 @@ namespace Xamarin.Forms
     {
         public static void Init(Android.Content.Context activity, Android.OS.Bundle bundle)
         {
-            Device.PlatformServices = new Platform.Android.PlatformServices();
-            DependencyService.RegisterSingleton<ISystemResourcesProvider>(new Platform.Android.PlatformServices());
+            var services = new Platform.Android.PlatformServices();
+            Device.PlatformServices = services;
+            DependencyService.RegisterSingleton<ISystemResourcesProvider>(services);
             Registrar.RegisterAll(new[] { typeof(ExportRendererAttribute) });
         }
     }
