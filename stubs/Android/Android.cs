@@ -115,7 +115,7 @@ namespace Android.Graphics
 
         public enum Config { Argb8888 }
 
-        private readonly int[] _pixels;
+        private int[] _pixels;
 
         private Bitmap(int[] pixels, int width, int height)
         {
@@ -131,6 +131,9 @@ namespace Android.Graphics
         public static Bitmap CreateBitmap(int[] colors, int width, int height, Config config) => new Bitmap(colors, width, height);
 
         public int GetPixel(int x, int y) => _pixels[y * Width + x];
+
+        /// <summary>Frees the pixels; the bitmap is not used again.</summary>
+        public void Recycle() => _pixels = null;
 
         public bool Compress(CompressFormat format, int quality, Stream stream)
         {

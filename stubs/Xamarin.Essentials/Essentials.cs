@@ -83,7 +83,17 @@ namespace Xamarin.Essentials
 
         public FileResult(string fullPath) => _path = fullPath;
 
-        public Task<Stream> OpenReadAsync() => Task.FromResult<Stream>(System.IO.File.OpenRead(_path));
+        public Task<Stream> OpenReadAsync() => Task.FromResult<Stream>(new ContentStream(_path));
+
+        /// <summary>The picked file as a content provider hands it over: at most 4 KB a read.</summary>
+        private sealed class ContentStream : FileStream
+        {
+            public ContentStream(string path) : base(path, FileMode.Open, FileAccess.Read)
+            {
+            }
+
+            public override int Read(byte[] array, int offset, int count) => base.Read(array, offset, Math.Min(count, 4096));
+        }
     }
 
     public static class MediaPicker

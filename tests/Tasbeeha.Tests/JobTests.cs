@@ -101,6 +101,36 @@ namespace Tasbeeha.Tests
         }
 
         [Fact]
+        public void OfflineStartKeepsTheSavedTasbeehaSaveWaitsAndCountsComeOnceTheServerIsBack()
+        {
+            var saved = PhoneHarness.CreateOnServer("سبحان الله");
+            PhoneHarness.NewDataFolder();
+            PreferencesService.CurrentTasbeeha = saved;
+            PhoneHarness.StopServer();
+            PhoneHarness phone;
+            string offlineSave;
+            try
+            {
+                Assert.True(SpinWait.SpinUntil(() => WebService.Connection.State == HubConnectionState.Disconnected, 10000));
+                phone = PhoneHarness.Start();
+                phone.Touch("tap إضافة");
+                phone.Touch("type نص التسبيحة = الحمد لله");
+                offlineSave = phone.Touch("tap حفظ");
+            }
+            finally
+            {
+                PhoneHarness.RestartServer();
+            }
+
+            Assert.Contains("سبحان الله\n[0]", phone.StartOutput);
+            Assert.Equal(saved.Id, PreferencesService.CurrentTasbeeha.Id);
+            Assert.DoesNotContain("error:", offlineSave);
+            Assert.IsType<NewTasbeehaView>(phone.Phone.CurrentPage);
+            Assert.Contains("الحمد لله\n[0]", phone.Touch("tap حفظ"));
+            Assert.Contains("[1]", phone.Touch("tap 0"));
+        }
+
+        [Fact]
         public void JoinByCodeShowsTheTasbeehaAndAnUnknownCodeAlertsAndStays()
         {
             var joined = PhoneHarness.CreateOnServer("لا إله إلا الله");

@@ -15,19 +15,26 @@ namespace Tasbeeha.Tests
     /// </summary>
     public sealed class PhoneHarness
     {
-        public static readonly string ServerRoot = StartServer();
+        private static Microsoft.AspNetCore.Builder.WebApplication _server;
 
-        private static string StartServer()
+        public static readonly string ServerRoot = StartServer("http://127.0.0.1:0");
+
+        private static string StartServer(string urls)
         {
             // The phone's main thread blocks while it waits for the screen to settle, and xunit may run
             // it on a pool thread: enough threads keep the hub's messages from queueing behind it.
             ThreadPool.SetMinThreads(32, 32);
-            var server = TasbeehaServer.Server.Build(new[] { "--urls", "http://127.0.0.1:0", "--Logging:LogLevel:Default=Warning" });
-            server.StartAsync().GetAwaiter().GetResult();
-            var root = server.Urls.First();
+            _server = TasbeehaServer.Server.Build(new[] { "--urls", urls, "--Logging:LogLevel:Default=Warning" });
+            _server.StartAsync().GetAwaiter().GetResult();
+            var root = _server.Urls.First();
             Environment.SetEnvironmentVariable("TASBEEHA_SERVER", root);
             return root;
         }
+
+        /// <summary>The phone is offline until the server comes back, at the same address and empty.</summary>
+        public static void StopServer() => _server.StopAsync().GetAwaiter().GetResult();
+
+        public static void RestartServer() => StartServer(ServerRoot);
 
         public static string NewDataFolder()
         {

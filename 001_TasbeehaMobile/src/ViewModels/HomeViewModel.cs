@@ -64,8 +64,16 @@ namespace Tasbeeha.Mobile.ViewModels
 
             WebService.Connection.KeepAliveInterval = TimeSpan.FromMinutes(10);
             // Connecting and refreshing the saved tasbeeha run in parallel. The Count handler is
-            // registered only after both have finished.
-            await Task.WhenAll(WebService.ConnectToSignalR(), GetCurrentTasbeeha());
+            // registered only after both have finished, also when connecting fails, so counts
+            // arrive once CountUp connects.
+            try
+            {
+                await Task.WhenAll(WebService.ConnectToSignalR(), GetCurrentTasbeeha());
+            }
+            catch (Exception e)
+            {
+                Console.WriteLine(e.Message);
+            }
 
 
 
@@ -84,11 +92,12 @@ namespace Tasbeeha.Mobile.ViewModels
 
         private void Count(string id, int count)
         {
-            // Counts broadcast for any other tasbeeha are ignored.
-            if (TasbeehaVM.Current == null || TasbeehaVM.Id != id) return;
-
             MainThread.BeginInvokeOnMainThread(() =>
             {
+                // Counts broadcast for any other tasbeeha are ignored. Checked on the main thread,
+                // where the current tasbeeha is replaced.
+                if (TasbeehaVM.Current == null || TasbeehaVM.Id != id) return;
+
                 // A new object is assigned rather than changing Count in place. The new reference
                 // passes SetProperty's equality check, so TasbeehaChanged runs and the new count
                 // is persisted.
@@ -99,9 +108,10 @@ namespace Tasbeeha.Mobile.ViewModels
         private async Task GetCurrentTasbeeha()
         {
             // Nothing is fetched when nothing is saved. If the fetch fails it returns null, and
-            // the current tasbeeha is then cleared.
+            // the saved tasbeeha is then kept.
             if (string.IsNullOrEmpty(TasbeehaVM.Id)) return;
             var result = await WebService.GetTasbeehaAsync(TasbeehaVM.Id);
+            if (result == null) return;
 
             MainThread.BeginInvokeOnMainThread(() =>
             {

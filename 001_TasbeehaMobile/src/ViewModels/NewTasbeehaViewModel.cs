@@ -50,7 +50,7 @@ namespace Tasbeeha.Mobile.ViewModels
         }
 
         /// <summary>
-        /// A null result is thrown so that the message and navigation are skipped. IsBusy is still
+        /// A null result returns early so that the message and navigation are skipped. IsBusy is still
         /// cleared in finally.
         /// </summary>
         private async Task PostNewTasbeeha()
@@ -64,7 +64,7 @@ namespace Tasbeeha.Mobile.ViewModels
                 var t = await WebService.PostNewTasbeeha(_newTasbeehaText);
                 if (t == null)
                 {
-                    throw new Exception("Null!");
+                    return;
                 }
                 MessagingCenter.Send<NewTasbeehaViewModel, Tasbeeha.Mobile.Models.Tasbeeha>(this, "NewTasbeeha", t);
                 await Cancel();
@@ -109,13 +109,17 @@ namespace Tasbeeha.Mobile.ViewModels
             var result = await MediaPicker.PickPhotoAsync();
             if (result == null) return;
 
-            var stream = await result.OpenReadAsync();
+            using var stream = await result.OpenReadAsync();
             // The buffer is sized to the whole stream so the decoder receives the complete image
-            // file.
+            // file. Read may give fewer bytes than asked, so it is called until the buffer is full.
             stream.Position = 0;
 
             byte[] bytes = new byte[stream.Length];
-            stream.Read(bytes, 0, bytes.Length);
+            int read = 0, chunk;
+            while (read < bytes.Length && (chunk = stream.Read(bytes, read, bytes.Length - read)) > 0)
+            {
+                read += chunk;
+            }
 
             // The decoded text is passed on as the tasbeeha id.
             string url = DependencyService.Get<IBarcodeService>().ReadQRCode(bytes);

@@ -41,6 +41,7 @@ namespace Tasbeeha.Mobile.Droid.Services
                 var stream = new MemoryStream();
                 // PNG is lossless, so the quality argument of 100 does not change the output.
                 ch.Compress(Bitmap.CompressFormat.Png, 100, stream);
+                ch.Recycle();
                 stream.Position = 0;
 
                 return stream.ToArray();
@@ -77,8 +78,10 @@ namespace Tasbeeha.Mobile.Droid.Services
             // DecodeByteArray returns null for bytes that are not an image. The Width access that
             // follows then throws, and ReadQRCode turns that into an empty string.
             var bitmapImage = BitmapFactory.DecodeByteArray(image, 0, image.Length);
-            return new BinaryBitmap(new HybridBinarizer(new RGBLuminanceSource(GetRgbBytes(bitmapImage), bitmapImage.Width,
+            var binaryBitmap = new BinaryBitmap(new HybridBinarizer(new RGBLuminanceSource(GetRgbBytes(bitmapImage), bitmapImage.Width,
                                                              bitmapImage.Height)));
+            bitmapImage.Recycle();
+            return binaryBitmap;
         }
 
         /// <summary>
