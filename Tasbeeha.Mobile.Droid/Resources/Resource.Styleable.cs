@@ -1,6 +1,6 @@
 namespace Tasbeeha.Mobile.Droid
 {
-	// The styleable arrays that Mono.Android.Resources.Designer.cs fills in its static constructor.
+	// The styleable arrays that Resource.designer.cs fills in its static constructor.
 	public partial class Resource
 	{
 		public partial class Styleable
