@@ -2,13 +2,13 @@ using Xamarin.Forms;
 
 namespace Tasbeeha.Mobile
 {
-    public partial class App : global::Xamarin.Forms.Application
+    public partial class App : Application
     {
         public App()
         {
             // InitializeComponent must run before MainPage is set so the app-wide Label, Button
             // and Entry font styles exist when the shell builds its pages.
-            this.InitializeComponent();
+            InitializeComponent();
 
             MainPage = new AppShell()
             {

@@ -1,13 +1,14 @@
 using Xamarin.Forms;
+using Xamarin.Forms.Xaml;
 
 namespace Tasbeeha.Mobile
 {
-    [global::Xamarin.Forms.Xaml.XamlCompilationAttribute(global::Xamarin.Forms.Xaml.XamlCompilationOptions.Compile)]
-	public partial class AppShell : global::Xamarin.Forms.Shell
-	{
-		public AppShell ()
-		{
-			this.InitializeComponent ();
+    [XamlCompilation(XamlCompilationOptions.Compile)]
+    public partial class AppShell : Shell
+    {
+        public AppShell()
+        {
+            InitializeComponent();
 
             // Routes must be registered before any navigation to "/new" or "/share", otherwise
             // Shell cannot resolve them.
