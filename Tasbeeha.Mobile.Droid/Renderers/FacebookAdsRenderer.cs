@@ -39,10 +39,10 @@ namespace Tasbeeha.Mobile.Droid.Renderers
 
         private void SetNativeControl()
         {
-            // -2 means wrap content in both directions, so the view takes the size of the ad.
+            // Wrap content in both directions, so the view takes the size of the ad.
             var adView = new AdView(Context, AdViewControl.AdId, GetAdSize(AdViewControl.Size))
             {
-                LayoutParameters = new ViewGroup.LayoutParams(-2, -2)
+                LayoutParameters = new ViewGroup.LayoutParams(ViewGroup.LayoutParams.WrapContent, ViewGroup.LayoutParams.WrapContent)
             };
             adView.LoadAd();
 

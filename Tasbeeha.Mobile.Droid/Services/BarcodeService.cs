@@ -36,12 +36,12 @@ namespace Tasbeeha.Mobile.Droid.Services
                     },
                     Renderer = new BitmapRenderer()
                 };
-                Bitmap ch = barcode.Write(text);
+                Bitmap bitmap = barcode.Write(text);
 
                 var stream = new MemoryStream();
                 // PNG is lossless, so the quality argument of 100 does not change the output.
-                ch.Compress(Bitmap.CompressFormat.Png, 100, stream);
-                ch.Recycle();
+                bitmap.Compress(Bitmap.CompressFormat.Png, 100, stream);
+                bitmap.Recycle();
                 stream.Position = 0;
 
                 return stream.ToArray();

@@ -122,9 +122,9 @@ namespace Tasbeeha.Mobile.ViewModels
             }
 
             // The decoded text is passed on as the tasbeeha id.
-            string url = DependencyService.Get<IBarcodeService>().ReadQRCode(bytes);
+            string id = DependencyService.Get<IBarcodeService>().ReadQRCode(bytes);
 
-            await ProcessAfterScan(url);
+            await ProcessAfterScan(id);
         }
 
         /// <summary>
